@@ -1,0 +1,9 @@
+using System.Xml.Serialization;
+
+namespace DALRAREL.Data
+{
+    public class AuthenticationToken
+    {
+        public string Token { get; set; }
+    }
+}
