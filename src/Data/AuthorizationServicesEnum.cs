@@ -5,6 +5,7 @@ namespace DALRAREL.Data
         OWS = 0,
         OWS2 = 1,
         OWT = 2,
-        OTM = 3
+        OTM = 3,
+        OAuth = 4
     }
 }
