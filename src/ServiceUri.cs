@@ -89,17 +89,17 @@ namespace DALRAREL
             {
                 su.ServiceType = ServiceUriType.Service;
                 string[] host = uri.Host.Split(new char[] { '-' }, 2);
-                su.Service = host[0];
-                string[] regionDomain = host[1].Split(new char[] { '.' }, 2);
+                su.Service = host.Length > 1 ? host[0] : null;
+                string[] regionDomain = host[host.Length - 1].Split(new char[] { '.' }, 2);
                 su.Region = regionDomain[0];
-                su.Domain = regionDomain[1];
+                su.Domain = regionDomain.Length > 1 ? regionDomain[1] : null;
             }
             else
             {
                 su.ServiceType = ServiceUriType.Application;
                 string[] host = uri.Host.Split(new char[] { '.' }, 2);
                 su.Region = host[0];
-                su.Domain = host[1];
+                su.Domain = host.Length > 1 ? host[1] : null;
                 su.Application = applicationPath.Trim(new char[] { '/' });
             }
             su.Port = uri.Port;

@@ -72,6 +72,12 @@ namespace DALRAREL.Tests
             Assert.Equal("app", application.Application);
             Assert.Equal("sa-east", application.Region);
             Assert.Equal("http://sa-east.example.com:8080/app/obj", application.ToString());
+
+            ServiceUri noHyphen = ServiceUri.Parse(new Uri("http://example.com/obj"), "/");
+            Assert.Equal("example", noHyphen.Region);
+            Assert.Equal("http://example.com/obj", noHyphen.ToString());
+            Assert.Equal("svc", ServiceUri.Parse(new Uri("http://svc-local/obj"), "/").Service);
+            Assert.Equal("localhost", ServiceUri.Parse(new Uri("http://localhost:8080/app/obj"), "/app").Region);
         }
     }
 }
