@@ -17,9 +17,9 @@ namespace DALRAREL.Data
         private string _secretKey;
         private string _signature;
 
-        private const string DATETIME_FORMAT = "ddd, dd MMM yyyy HH\':\'mm\':\'ss.fff \'GMT\'";
+        private const string DATETIME_FORMAT = "ddd, dd MMM yyyy HH':'mm':'ss.fff 'GMT'";
         private static string[] _authorizationServicesAllowed = new string[] { "OWS", "OWS2", "OWT", "OTM" };
-        private static CultureInfo _cultureUS = new System.Globalization.CultureInfo("en-US");
+        private static CultureInfo _cultureUS = new CultureInfo("en-US");
 
         public static string[] AuthorizationServicesAllowed
         {
@@ -74,10 +74,10 @@ namespace DALRAREL.Data
             if (authServiceArray.Length != 2)
                 return null;
 
-            if(_authorizationServicesAllowed.Where<string>(delegate(string s)
+            if(_authorizationServicesAllowed.Where(delegate(string s)
             {
                 return s.Equals(authServiceArray[0], StringComparison.CurrentCultureIgnoreCase);
-            }).Count<string>() == 0)
+            }).Count() == 0)
             {
                 return null;
             }
@@ -208,9 +208,9 @@ namespace DALRAREL.Data
             if (String.IsNullOrEmpty(stringToSign))
                 throw new ArgumentNullException("stringToSign");
 
-            byte[] byteToSign = UTF8Encoding.UTF8.GetBytes(stringToSign);
+            byte[] byteToSign = Encoding.UTF8.GetBytes(stringToSign);
             string result = String.Empty;
-            byte[] keyBytes = UTF8Encoding.UTF8.GetBytes(secretKey);
+            byte[] keyBytes = Encoding.UTF8.GetBytes(secretKey);
 
             switch (authorizationService)
             {
@@ -293,10 +293,9 @@ namespace DALRAREL.Data
         public static DateTime GetUtcDateTimeFromXOtmDate(string xotmdate)
         {
             DateTime dtResult;
-            CultureInfo cultureInfo = CultureInfo.InvariantCulture;
 
-            if (!DateTime.TryParseExact(xotmdate, DATETIME_FORMAT, AuthorizationData._cultureUS, DateTimeStyles.AdjustToUniversal, out dtResult) &&
-                !DateTime.TryParseExact(xotmdate, "R", cultureInfo, DateTimeStyles.AdjustToUniversal, out dtResult))
+            if (!DateTime.TryParseExact(xotmdate, DATETIME_FORMAT, _cultureUS, DateTimeStyles.AdjustToUniversal, out dtResult) &&
+                !DateTime.TryParseExact(xotmdate, "R", CultureInfo.InvariantCulture, DateTimeStyles.AdjustToUniversal, out dtResult))
             {
                 dtResult = DateTime.MinValue;
             }
@@ -305,13 +304,13 @@ namespace DALRAREL.Data
 
         public static string EncodeBase64(string plainText)
         {
-            return Convert.ToBase64String(ASCIIEncoding.UTF8.GetBytes(plainText));
+            return Convert.ToBase64String(Encoding.UTF8.GetBytes(plainText));
         }
 
         public static string DecodeBase64(string base64EncodedData)
         {
             var base64EncodedBytes = Convert.FromBase64String(base64EncodedData);
-            return System.Text.Encoding.UTF8.GetString(base64EncodedBytes);
+            return Encoding.UTF8.GetString(base64EncodedBytes);
         }
 
         #region IPrincipal Members
