@@ -29,10 +29,10 @@ namespace DALRAREL
         /// <summary>
         /// Construtor.
         /// </summary>
-        public ServiceException(HttpStatusCode statusCode, Data.Error ServerError, Exception innerException) : base(ServerError.Message, innerException)
+        public ServiceException(HttpStatusCode statusCode, Data.Error serverError, Exception innerException) : base(serverError.Message, innerException)
         {
             this.StatusCode = statusCode;
-            this.ServerError = ServerError;
+            this.ServerError = serverError;
         }
     }
 }

@@ -66,7 +66,7 @@ namespace DALRAREL.Utils
                 string[] osArray = platformInfo._operatingSystem.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
                 if (osArray.Length > 1)
                 {
-                    platformInfo._operatingSystemVersion = osArray.Last<string>().Trim();
+                    platformInfo._operatingSystemVersion = osArray.Last().Trim();
                     platformInfo._operatingSystemName = platformInfo._operatingSystem.Replace(platformInfo._operatingSystemVersion, String.Empty).Trim();
                 }
             }
@@ -77,11 +77,11 @@ namespace DALRAREL.Utils
             {
                 platformInfo._deviceIdentification = matches[2].Value.Replace("[", String.Empty).Replace("]", String.Empty);
                 Regex rgxSerial = new Regex(@"\(([^]]+)\)");
-                MatchCollection matcheSerial = rgxSerial.Matches(platformInfo._deviceIdentification);
-                if (matcheSerial.Count == 1)
+                MatchCollection serialMatches = rgxSerial.Matches(platformInfo._deviceIdentification);
+                if (serialMatches.Count == 1)
                 {
-                    platformInfo._deviceSerial = matcheSerial[0].Value.Replace("(", String.Empty).Replace(")", String.Empty).Trim();
-                    platformInfo._deviceModel = platformInfo._deviceIdentification.Replace(matcheSerial[0].Value, String.Empty).Trim();
+                    platformInfo._deviceSerial = serialMatches[0].Value.Replace("(", String.Empty).Replace(")", String.Empty).Trim();
+                    platformInfo._deviceModel = platformInfo._deviceIdentification.Replace(serialMatches[0].Value, String.Empty).Trim();
                 }
             }
 
