@@ -1,7 +1,6 @@
 using Otimiza.Utils;
 using System.Security.Cryptography;
 using DALRAREL.Data;
-using System.Management;
 
 namespace DALRAREL
 {

@@ -3,8 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Net;
-using System.Text;
-using System.Net.Sockets;
 
 namespace DALRAREL.Utils
 {
@@ -78,7 +76,7 @@ namespace DALRAREL.Utils
                                     else
                                         headerMd5 = errorResponse.Headers["X-Otm-Content-Hash"] ?? string.Empty;
                                     if ((errorResponse.Headers["Content-Encoding"] ?? string.Empty).ToLower().Contains("gzip"))
-                                        responseObject = Otimiza.Utils.GZipUtil.Decompress(responseObject);
+                                        responseObject = GZipUtil.Decompress(responseObject);
                                     string returnMd5 = string.Empty;
                                     if (!string.IsNullOrEmpty(headerMd5))
                                     {
@@ -159,7 +157,7 @@ namespace DALRAREL.Utils
                                     else
                                         headerMd5 = errorResponse.Headers["X-Otm-Content-Hash"] ?? string.Empty;
                                     if ((errorResponse.Headers["Content-Encoding"] ?? string.Empty).ToLower().Contains("gzip"))
-                                        responseObject = Otimiza.Utils.GZipUtil.Decompress(responseObject);
+                                        responseObject = GZipUtil.Decompress(responseObject);
                                     string returnMd5 = string.Empty;
                                     if (!string.IsNullOrEmpty(headerMd5))
                                     {

@@ -37,7 +37,7 @@ namespace DALRAREL.Utils
 
         public async static Task<string> SerializeAsync(object obj, SerializationTypes serializationType)
         {
-            return await Task.Factory.StartNew<string>(() => 
+            return await Task.Factory.StartNew(() => 
             {
                 return Serialize(obj, serializationType);
             });
@@ -96,7 +96,7 @@ namespace DALRAREL.Utils
 
         public async static Task<T> DeserializeAsync<T>(string input, SerializationTypes serializationType)
         {
-            return await Task.Factory.StartNew<T>(() =>
+            return await Task.Factory.StartNew(() =>
             {
                 return Deserialize<T>(input, serializationType);
             });

@@ -218,7 +218,7 @@ namespace DALRAREL.Utils
             if (String.IsNullOrEmpty(objectName))
                 throw new ArgumentNullException("objectName");
 
-            List<string> parameters = requestParameters.Split(new char[] { '?', '&' }, StringSplitOptions.RemoveEmptyEntries).ToList<string>();
+            List<string> parameters = requestParameters.Split(new char[] { '?', '&' }, StringSplitOptions.RemoveEmptyEntries).ToList();
 
             if (preventCache)
             {
